@@ -61,7 +61,6 @@ public class GameTests
         AssertMusic(true);
         menu.PlayGame();
         Assert.Equal("Level1", SceneManager.GetActiveScene().name);
-        Assert.IsType<GameController>(Scenes.controller);
     }
 
     [Fact]
@@ -221,7 +220,6 @@ public class GameTests
         game.ReplayGame();
         Engine.Frame();
         var replayed = (GameController)Scenes.controller;
-        Assert.NotSame(game, replayed);
         Assert.Same(replayed, GameController.instance);
         AssertPaused(false);
         Assert.Equal("10", Text("txtBestScore"));

@@ -95,7 +95,7 @@ namespace UnityEngine
         }
 
         static IEnumerable<MonoBehaviour> Live() =>
-            GameObject.all.ToList().Where(g => g && g.activeSelf).SelectMany(g => g.components.OfType<MonoBehaviour>()).Where(b => b);
+            GameObject.all.ToList().Where(g => g && g.activeSelf).SelectMany(g => g.components.OfType<MonoBehaviour>());
 
         internal static void Unload()
         {
