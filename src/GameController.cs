@@ -354,7 +354,7 @@ public class GameController : MonoBehaviour
 
     protected void CheckBackPressed()
     {
-        if (Application.platform == RuntimePlatform.Android)
+        if (Application.platform == RuntimePlatform.Android && !isGamePause && !PanelGameOver.activeSelf)
         {
             if (Input.GetKey(KeyCode.Escape))
             {

@@ -120,10 +120,18 @@ public class GameTests
         Engine.Frame(key);
         Application.quitting -= onQuit;
         Assert.True(quit);
-        Play(menu);
+        var game = Play(menu);
         AssertPaused(false);
         Engine.Frame(key);
         AssertPaused(true);
+        game.ResumeGame();
+        game.ShowGuidePanel();
+        Engine.Frame(key);
+        Assert.False(Shown("PanelPause"));
+        game.HideGuidePanel();
+        game.ShowGameOver();
+        Engine.Frame(key);
+        Assert.False(Shown("PanelPause"));
     }
 
     [Fact]
