@@ -303,7 +303,7 @@ public class GameController : MonoBehaviour
         }
         catch (System.Exception ex)
         {
-            Debug.Log(ex.Message.ToString());
+            Debug.Log(ex.Message);
         }
     }
 

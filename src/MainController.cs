@@ -47,7 +47,7 @@ public class MainController : MonoBehaviour {
             currentActivity.Call("startActivity", intentObject);
         }
         catch(System.Exception ex){
-            Debug.Log(ex.Message.ToString());
+            Debug.Log(ex.Message);
         }
     }
 
