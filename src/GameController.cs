@@ -97,12 +97,12 @@ public class GameController : MonoBehaviour
         float ratio = 1280f * Screen.width / (720f * Screen.height);
 
         Vector3 pos7 = imgMass1.transform.position;
-        pos7.y = Camera.main.ViewportToWorldPoint(new Vector3(1, 0, 0)).x + Mathf.Abs(1.25f) * ratio;
+        pos7.y = Camera.main.ViewportToWorldPoint(new Vector3(1, 0, 0)).x + 1.25f * ratio;
 
         imgMass1.transform.position = pos7;
 
         Vector3 pos8 = imgMass2.transform.position;
-        pos8.y = -1 * Camera.main.ViewportToWorldPoint(new Vector3(1, 0, 0)).x - Mathf.Abs(1.25f) * ratio;
+        pos8.y = -1 * Camera.main.ViewportToWorldPoint(new Vector3(1, 0, 0)).x - 1.25f * ratio;
 
         imgMass2.transform.position = pos8;
     }

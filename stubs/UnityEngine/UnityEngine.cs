@@ -143,11 +143,6 @@ namespace UnityEngine
         public Vector3 size;
     }
 
-    public static class Mathf
-    {
-        public static float Abs(float f) => Math.Abs(f);
-    }
-
     public static class Screen
     {
         public static int width { get; } = 720;
