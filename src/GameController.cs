@@ -218,8 +218,7 @@ public class GameController : MonoBehaviour
         guideIndex = 0;
         audioSource.PlayOneShot(guideClip);
 
-        Animator animator1 = guide1.GetComponent<Animator>();
-        animator1.Play("zoom_anim");
+        guide1.GetComponent<Animator>().Play("zoom_anim");
     }
 
     public void HideGuidePanel()
@@ -242,24 +241,21 @@ public class GameController : MonoBehaviour
             guide1.SetActive(false);
             guide2.SetActive(true);
             guideIndex++;
-            Animator animator = guide2.GetComponent<Animator>();
-            animator.Play("swipe_anim");
+            guide2.GetComponent<Animator>().Play("swipe_anim");
             audioSource.PlayOneShot(guideClip);
         }else if (guideIndex == 1)
         {
             guide2.SetActive(false);
             guide3.SetActive(true);
             guideIndex++;
-            Animator animator = guide3.GetComponent<Animator>();
-            animator.Play("swipe_anim");
+            guide3.GetComponent<Animator>().Play("swipe_anim");
             audioSource.PlayOneShot(guideClip);
         }else if (guideIndex == 2)
         {
             guide3.SetActive(false);
             guide4.SetActive(true);
             guideIndex++;
-            Animator animator = guide4.GetComponent<Animator>();
-            animator.Play("swipe_anim");
+            guide4.GetComponent<Animator>().Play("swipe_anim");
             audioSource.PlayOneShot(guideClip);
         }else if (guideIndex == 3)
         {
